@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace pelvaNor
+{
+	public partial class App : Application
+	{
+	}
+}
