@@ -200,12 +200,12 @@ namespace pelvaNor
 					wmiResults.Add(new KeyValuePair<string, string>
 						           (Application.Current.Resources["BuildVersion"] as string, 
 									sysObject["BuildNumber"] != null ? sysObject["BuildNumber"].ToString() : ""));
-					// Uptime is now minus last boot, shown as hh:mm:ss. The format leaves out
-					// whole days, so 1 day 2 h 5 min shows as 02:05:00.
+					// Uptime is now minus last boot, shown as d.hh:mm:ss, so 1 day 2 h 5 min shows
+					// as 1.02:05:00.
 					wmiResults.Add(new KeyValuePair<string, string>
 						           (Application.Current.Resources["SysUptime"] as string, 
 									sysObject["LastBootUpTime"] != null
-										? string.Format("{0:hh\\:mm\\:ss}", DateTime.Now.Subtract(ManagementDateTimeConverter.ToDateTime(sysObject["LastBootUpTime"].ToString())))
+										? string.Format("{0:d\\.hh\\:mm\\:ss}", DateTime.Now.Subtract(ManagementDateTimeConverter.ToDateTime(sysObject["LastBootUpTime"].ToString())))
 										: ""));
 					wmiResults.Add(new KeyValuePair<string, string>
 						           (Application.Current.Resources["InstallDate"] as string, 
