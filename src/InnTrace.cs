@@ -54,8 +54,9 @@ namespace pelvaNor
 		{
 			var reqCheck = (HttpWebRequest)WebRequest.Create("http://trace.inn." + MainWindow.ActiveLanguage + "/img/logo_innova.png");
 			var resCheck = (HttpWebResponse)reqCheck.GetResponse();
+			var status = resCheck.StatusDescription;
 			resCheck.Close();
-			return resCheck.StatusDescription;
+			return status;
 		}
 		
 		/// <summary>

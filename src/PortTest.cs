@@ -72,8 +72,9 @@ namespace pelvaNor
         private static string JalrevikTest()
         {
             var req = (HttpWebResponse) WebRequest.Create("https://" + ActiveLanguage + ".4game.com/favicon.ico").GetResponse();
+            var status = req.StatusDescription;
             req.Close();
-            return req.StatusDescription;
+            return status;
         }
 
         private static string CdnTest()
@@ -103,8 +104,9 @@ namespace pelvaNor
             }
             
             var res = (HttpWebResponse) req.GetResponse();
+            var status = res.StatusDescription;
             res.Close();
-            return res.StatusDescription;
+            return status;
         }
 
         public static void CheckPorts(string game)
