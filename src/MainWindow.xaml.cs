@@ -883,10 +883,12 @@ namespace pelvaNor
                     // ignored
                 }
 
-                // Reads the last two rows, so it assumes at least two hops are in the grid.
-                if (GridTraceData[GridTraceData.Count - 1].Host !=
-                    GridTraceData[GridTraceData.Count - 2].Host)
-                    foreach (var hop in GridTraceData)
+                // The rows are copied on the UI thread, which removes and clears them while this
+                // loop runs. A single row has none before it to compare, so it is looked up at once.
+                var rows = Dispatcher.Invoke(() => GridTraceData.ToList());
+                if (rows.Count < 2 || rows[rows.Count - 1].Host !=
+                    rows[rows.Count - 2].Host)
+                    foreach (var hop in rows)
                         if (hop.Host != "No response from host" &&
                             !string.IsNullOrEmpty(hop.Host) &&
                             string.IsNullOrEmpty(hop.Name))
