@@ -346,7 +346,7 @@ namespace pelvaNor
             }
         }
         ///<summary>ZIP архива</summary>
-        public static async void ZipData()
+        public static async Task ZipData()
         {
             //Сборка архива
             try

@@ -572,9 +572,15 @@ namespace pelvaNor
                 AppendTextbox(exception.Message + Environment.NewLine);
             }
 
-            // Outside any try block, so an exception here skips the button and progress-bar
-            // restore below.
-            await Task.Run(DataCollection.ZipData);
+            try
+            {
+                // Awaited to its end, so the buttons come back only after the archive and cleanup.
+                await Task.Run(DataCollection.ZipData);
+            }
+            catch (Exception exception)
+            {
+                AppendTextbox(exception.Message + Environment.NewLine);
+            }
 
 
             CircleProgressBar.Visibility = Visibility.Hidden;

@@ -16,7 +16,7 @@ namespace pelvaNor
         private static readonly MainWindow _textboxControl = MainWindow.MainWindowControl;
 
         /// <summary>Метод запуска сбора данных MsInfo32</summary>
-        public async void MsInfo32()
+        public async Task MsInfo32()
         {
             // The nfo file goes into the shared temp folder, so the archive picks it up.
             DataCollection.TempPathCreate(out var originalTempPath);
@@ -40,7 +40,7 @@ namespace pelvaNor
             {
                 nstats.Start();
                 // Both streams are drained asynchronously without handlers, so msinfo32 cannot
-                // block on a full pipe while WaitForExit runs on the UI thread.
+                // block on a full pipe while WaitForExit runs on this worker thread.
                 nstats.BeginOutputReadLine();
                 nstats.BeginErrorReadLine();
                 nstats.WaitForExit();
