@@ -129,6 +129,7 @@ namespace pelvaNor
 
             process.Start();
             process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             // Blocks the calling thread, including the UI thread if that is the caller.
             process.WaitForExit();
             process.Close();
