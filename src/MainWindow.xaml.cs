@@ -247,7 +247,7 @@ namespace pelvaNor
                 .Current
                 .Resources
                 .MergedDictionaries
-                .Where(d => d.Source != null && d.Source.OriginalString.StartsWith("Resources/Language/lang." + ActiveLanguage))
+                .Where(d => d.Source != null && d.Source.OriginalString.StartsWith("Resources/Language/lang."))
                 .FirstOrDefault();
 
             if (oldDictionary != null)
