@@ -53,11 +53,12 @@ namespace pelvaNor
 				hardDriveInfo.Clear();
 			}
 				
-			var classHdd = new ManagementObjectSearcher(Comp, DisksQuery);
+			using var classHdd = new ManagementObjectSearcher(Comp, DisksQuery);
 				
 			try
 			{
-				foreach (var queryObj in classHdd.Get())
+				using var disks = classHdd.Get();
+				foreach (var queryObj in disks)
 				{
 					string driveName = queryObj["Name"].ToString();
 					hardDriveInfo[driveName] = new List<string>

@@ -24,11 +24,11 @@ namespace pelvaNor
 		/// </summary>
 		private static async Task<List<string>> InnovaTrace()
 		{
-			var client = new HttpClient();
+			using var client = new HttpClient();
 			var request = new HttpRequestMessage(HttpMethod.Post, "http://trace.inn." + MainWindow.ActiveLanguage + "/")
 			{ Content = new StringContent("action=Trace", Encoding.UTF8, "application/x-www-form-urlencoded") };
 			
-			var response = await client.SendAsync(request);
+			using var response = await client.SendAsync(request);
 			string responseString = await response.Content.ReadAsStringAsync();
 			responseString = Regex.Replace(responseString, "<[^>]*>", "");
 			var backtraceResults = new List<string>();

@@ -743,7 +743,7 @@ namespace pelvaNor
                 GridTraceData.Clear();
                 HopData.Clear();
 
-                var pingSender = new Ping();
+                using var pingSender = new Ping();
                 // TTL starts at 1 and rises each pass, so each reply comes from the router that
                 // many hops away; DontFragment keeps the payload size fixed along the path.
                 var options = new PingOptions

@@ -13,7 +13,7 @@ namespace pelvaNor
 
 		public static void TcpAckNoDelay()
 		{
-			var regInterfaces = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces");
+			using var regInterfaces = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces");
 			if (regInterfaces == null)
 			{
 				return;
@@ -23,7 +23,7 @@ namespace pelvaNor
 
 			foreach (string adFsGuid in regInterfaces.GetSubKeyNames())
 			{
-				var regTcpSettings = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + adFsGuid);
+				using var regTcpSettings = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + adFsGuid);
 				
 				// An interface is rewritten when either value is missing or not "1"; interfaces
 				// already at 1/1 are left untouched and not counted.
