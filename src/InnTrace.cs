@@ -40,9 +40,6 @@ namespace pelvaNor
 
 			backtraceResults.AddRange(from e in responseString.Split('\n') where (e != "") && (!e.Contains("document")) select e);
 			
-			response.Dispose();
-			client.Dispose();
-			
 			return backtraceResults;
 		}
 		

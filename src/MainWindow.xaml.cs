@@ -770,7 +770,6 @@ namespace pelvaNor
                         // Success means the destination replied, so later TTLs are not needed.
                         if (reply is { Status: IPStatus.Success })
                         {
-                            pingSender.Dispose();
                             break;
                         }
                     }

@@ -38,16 +38,9 @@ namespace pelvaNor
 					regTcpEdit?.SetValue("TcpAckFrequency", 1, Microsoft.Win32.RegistryValueKind.DWord);
 					regTcpEdit?.SetValue("TCPNoDelay", 1, Microsoft.Win32.RegistryValueKind.DWord);
 					regTcpEdit?.Close();
-					regTcpSettings?.Close();
 					Counter++;
 				}
-				else
-				{
-					regTcpSettings?.Close();
-				}
 			}
-
-			regInterfaces.Close();
 		}
 	}
 }
