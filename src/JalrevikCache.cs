@@ -36,11 +36,11 @@ namespace pelvaNor
         }
 
         /// <summary>Очистка указанной папки кэша</summary>
-        /// <param name="choise">Тип кэша</param>
-        public void CleanDotnetFolder(string choise)
+        /// <param name="choice">Тип кэша</param>
+        public void CleanCacheFolder(string choice)
         {
             var temppath = Path.GetTempPath();
-            switch (choise)
+            switch (choice)
             {
                 //Кэш с данными
                 case "sup4game":

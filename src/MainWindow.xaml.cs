@@ -598,9 +598,9 @@ namespace pelvaNor
 
             // The selected option decides the branch: "Ciber" and "Wall" have their own routines,
             // and any other value is passed as a folder choice to the cache cleanup.
-            var choise = CleanOptionBox.Text;
+            var choice = CleanOptionBox.Text;
 
-            switch (choise)
+            switch (choice)
             {
                 case "Ciber":
                     try
@@ -665,7 +665,7 @@ namespace pelvaNor
                     try
                     {
                         // JalrevikKill runs first so the cache folder is no longer held open when
-                        // CleanDotnetFolder deletes from it.
+                        // CleanCacheFolder deletes from it.
                         await Task.Run(JalrevikCache.JalrevikKill);
                     }
                     catch (Exception exception)
@@ -675,7 +675,7 @@ namespace pelvaNor
 
                     try
                     {
-                        await Task.Run(() => { new JalrevikCache().CleanDotnetFolder(choise); });
+                        await Task.Run(() => { new JalrevikCache().CleanCacheFolder(choice); });
                     }
                     catch (Exception exception)
                     {

@@ -67,7 +67,7 @@ namespace pelvaNor
             try
             {
                 // The temp folder is emptied even if archiving threw.
-                await Task.Run(() => { new JalrevikCache().CleanDotnetFolder("sup4game"); });
+                await Task.Run(() => { new JalrevikCache().CleanCacheFolder("sup4game"); });
             }
             catch (Exception ex)
             {

@@ -67,7 +67,7 @@ namespace pelvaNor
                     pingWatch.Start();
                     // The ping goes to the final server with the hop's TTL, so a reply comes from
                     // the router at that hop and arrives as TtlExpired.
-                    var pingSender = await ping.SendPingAsync(mainAddress, 3000, MwControl.Buffer, pingOptions);
+                    var reply = await ping.SendPingAsync(mainAddress, 3000, MwControl.Buffer, pingOptions);
                     pingWatch.Stop();
 
                     var elapsedTime = pingWatch.ElapsedMilliseconds;
@@ -89,11 +89,11 @@ namespace pelvaNor
                     }
                     
                     Sent++;
-                    if (pingSender != null)
+                    if (reply != null)
                     {
-                        Status = pingSender.Status;
-                        var address = pingSender.Address;
-                        switch (pingSender.Status)
+                        Status = reply.Status;
+                        var address = reply.Address;
+                        switch (reply.Status)
                         {
                             case IPStatus.Success:
                             // TtlExpired counts as received, since it is the expected reply from
@@ -118,13 +118,13 @@ namespace pelvaNor
                                 }
                                 if (address != null && address.ToString() != "0.0.0.0")
                                 {
-                                    Host = pingSender.Address?.ToString();
+                                    Host = reply.Address?.ToString();
                                 }
                                 break;
                             default:
                                 if (address != null && address.ToString() != "0.0.0.0")
                                 {
-                                    Host = pingSender.Address?.ToString();
+                                    Host = reply.Address?.ToString();
                                 }
                                 break;
                         }
@@ -142,11 +142,11 @@ namespace pelvaNor
                     // has the same host as the row before it, which means the target was reached a
                     // hop earlier.
                     if (MwControl.MaxHop != 30) continue;
-                    var mtrT = MwControl.MaxTasks;
-                    if (MwControl.GridTraceData[mtrT - 1].Host == "No response from host") continue;
+                    var lastHop = MwControl.MaxTasks;
+                    if (MwControl.GridTraceData[lastHop - 1].Host == "No response from host") continue;
                     // Only the task for the current last hop may remove its row, so two tasks
                     // never remove rows at once.
-                    if (HopTtl != mtrT || MwControl.GridTraceData[mtrT - 1].Host != MwControl.GridTraceData[mtrT - 2].Host) continue;
+                    if (HopTtl != lastHop || MwControl.GridTraceData[lastHop - 1].Host != MwControl.GridTraceData[lastHop - 2].Host) continue;
                     MwControl.MaxTasks--;
                     await Task.Run(MwControl.GridDataHopRemove);
                 }

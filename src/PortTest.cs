@@ -71,9 +71,9 @@ namespace pelvaNor
         
         private static string JalrevikTest()
         {
-            var req = (HttpWebResponse) WebRequest.Create("https://" + ActiveLanguage + ".4game.com/favicon.ico").GetResponse();
-            var status = req.StatusDescription;
-            req.Close();
+            var response = (HttpWebResponse) WebRequest.Create("https://" + ActiveLanguage + ".4game.com/favicon.ico").GetResponse();
+            var status = response.StatusDescription;
+            response.Close();
             return status;
         }
 

@@ -59,7 +59,7 @@ namespace pelvaNor
         /// Downloads the list of conflicting process names, one per line. A WebException propagates
         /// to the caller.
         /// </summary>
-        private static List<string> Connection()
+        private static List<string> ProcessesFromServer()
         {
             using (WebClient client = new WebClient())
             {
@@ -117,7 +117,7 @@ namespace pelvaNor
             // network failure only skips the conflict check.
             try
             {
-                var processesFromServer = Connection();
+                var processesFromServer = ProcessesFromServer();
                 _textboxControl.AppendTextbox("OK" + Environment.NewLine);
                 _textboxControl.AppendTextbox(Application.Current.Resources["ConflictingProcesses"] +
                                               Environment.NewLine);

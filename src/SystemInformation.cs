@@ -16,7 +16,7 @@ namespace pelvaNor
 		private const string Comp = @"root\CIMV2";
 		private const string MbQuery = "SELECT Manufacturer, Product FROM Win32_BaseBoard";
 		private const string BiosQuery = "SELECT SMBIOSBIOSVersion FROM Win32_BIOS";
-		private const string ProcesorQuery = "SELECT Name, NumberOfCores, NumberOfLogicalProcessors FROM Win32_Processor";
+		private const string ProcessorQuery = "SELECT Name, NumberOfCores, NumberOfLogicalProcessors FROM Win32_Processor";
 		private const string VideocardQuery = "SELECT Description, DriverVersion FROM Win32_VideoController";
 		private const string SystemQuery = "SELECT Caption, OSArchitecture, BuildNumber, LastBootUpTime, InstallDate, TotalVisibleMemorySize, FreePhysicalMemory FROM Win32_OperatingSystem";
 		private const string MemoryQuery = "SELECT Capacity, Speed FROM Win32_PhysicalMemory";
@@ -39,10 +39,10 @@ namespace pelvaNor
 
 			var classMb = new ManagementObjectSearcher(Comp, MbQuery);
 			var classBios = new ManagementObjectSearcher(Comp, BiosQuery);
-			var classProcessor = new ManagementObjectSearcher(Comp, ProcesorQuery);
+			var classProcessor = new ManagementObjectSearcher(Comp, ProcessorQuery);
 			var classVideo = new ManagementObjectSearcher(Comp, VideocardQuery);
-			var classMemory = new ManagementObjectSearcher(Comp, SystemQuery);
-			var classSMemory = new ManagementObjectSearcher(Comp, MemoryQuery);
+			var classSystem = new ManagementObjectSearcher(Comp, SystemQuery);
+			var classMemory = new ManagementObjectSearcher(Comp, MemoryQuery);
 			var classPages = new ManagementObjectSearcher(Comp, PagefileQuery);
 			
 			try
@@ -189,7 +189,7 @@ namespace pelvaNor
 					}
 				}
 
-				foreach (var sysObject in classMemory.Get())
+				foreach (var sysObject in classSystem.Get())
 				{
 					wmiResults.Add(new KeyValuePair<string, string>
 						           (Application.Current.Resources["SystemButton"] as string, 
@@ -231,7 +231,7 @@ namespace pelvaNor
 				}
 
 				// Summating amount of physical memory
-				foreach (ManagementObject queryObj in classSMemory.Get())
+				foreach (ManagementObject queryObj in classMemory.Get())
 				{
 					// Only modules with a Capacity count; Capacity is in bytes, so 8 589 934 592
 					// bytes becomes 8192 MB below.
@@ -252,7 +252,7 @@ namespace pelvaNor
 				
 				// Frequency is taken from the first module only; mixed-speed sticks are not
 				// compared.
-				var memFrequency = classSMemory.Get().Cast<ManagementObject>().Select(c => c["Speed"]).FirstOrDefault();
+				var memFrequency = classMemory.Get().Cast<ManagementObject>().Select(c => c["Speed"]).FirstOrDefault();
 				if (memFrequency != null)
 				{
 					wmiResults.Add(new KeyValuePair<string, string>

@@ -21,9 +21,9 @@ namespace pelvaNor
 
 			Counter = 0;
 
-			foreach (string adFsGuid in regInterfaces.GetSubKeyNames())
+			foreach (string interfaceGuid in regInterfaces.GetSubKeyNames())
 			{
-				using var regTcpSettings = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + adFsGuid);
+				using var regTcpSettings = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + interfaceGuid);
 				
 				// An interface is rewritten when either value is missing or not "1"; interfaces
 				// already at 1/1 are left untouched and not counted.
@@ -34,7 +34,7 @@ namespace pelvaNor
 				{
 					// A second handle is opened writable, because the first was opened read-only
 					// for the check.
-					var regTcpEdit = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + adFsGuid, true);
+					var regTcpEdit = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SYSTEM\CurrentControlSet\services\Tcpip\Parameters\Interfaces\" + interfaceGuid, true);
 					regTcpEdit?.SetValue("TcpAckFrequency", 1, Microsoft.Win32.RegistryValueKind.DWord);
 					regTcpEdit?.SetValue("TCPNoDelay", 1, Microsoft.Win32.RegistryValueKind.DWord);
 					regTcpEdit?.Close();
