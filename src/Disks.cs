@@ -47,11 +47,6 @@ namespace pelvaNor
 		private static SortedDictionary<string, List<string>> HardDiskinfo()
 		{
 			var hardDriveInfo = new SortedDictionary<string, List<string>>();
-
-			if (hardDriveInfo.Count > 0)
-			{
-				hardDriveInfo.Clear();
-			}
 				
 			using var classHdd = new ManagementObjectSearcher(Comp, DisksQuery);
 				

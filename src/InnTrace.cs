@@ -32,11 +32,6 @@ namespace pelvaNor
 			string responseString = await response.Content.ReadAsStringAsync();
 			responseString = Regex.Replace(responseString, "<[^>]*>", "");
 			var backtraceResults = new List<string>();
-			
-			if (backtraceResults.Count > 0)
-			{
-				backtraceResults.Clear();
-			}
 
 			backtraceResults.AddRange(from e in responseString.Split('\n') where (e != "") && (!e.Contains("document")) select e);
 			
@@ -66,9 +61,8 @@ namespace pelvaNor
 			string extIp = "";
 			try
 			{
-				string result = client.DownloadString("https://support.example/ipaddress.php");
-				extIp = result;
-				_textboxControl.AppendTextbox(result);
+				extIp = client.DownloadString("https://support.example/ipaddress.php");
+				_textboxControl.AppendTextbox(extIp);
 			}
 			catch (Exception e)
 			{

@@ -347,15 +347,10 @@ namespace pelvaNor
         /// </summary>
         private string GameButtonText()
         {
-            var output = "";
             if (Dispatcher is not null && !Dispatcher.CheckAccess())
-            {
-                Dispatcher.Invoke(() => output = ServerlistBox.Text);
-                return output;
-            }
+                return Dispatcher.Invoke(() => ServerlistBox.Text);
 
-            output = ServerlistBox.Text;
-            return output;
+            return ServerlistBox.Text;
         }
 
         /// <summary>
@@ -563,7 +558,7 @@ namespace pelvaNor
                 // The log is written before ZipData runs so the on-screen output goes into the
                 // archive with the collected data.
                 using (var outputFile = new StreamWriter(
-                           Path.Combine(System.IO.Path.GetTempPath(), "sup4game") +
+                           Path.Combine(Path.GetTempPath(), "sup4game") +
                            @"\sup4game_log.txt", false, Encoding.UTF8))
                     outputFile.Write(TextBox1.Text);
             }

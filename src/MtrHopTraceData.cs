@@ -43,7 +43,6 @@ namespace pelvaNor
 
         public async void Trace(int ttl, string ipAddress, string serverIp, CancellationToken token)
         {
-            var mainAddress = serverIp;
             HopTtl = ttl;
             // "noresponse" is a marker from the caller for a hop that gave no reply.
             Host = ipAddress == "noresponse" ? "No response from host" : ipAddress;
@@ -67,7 +66,7 @@ namespace pelvaNor
                     pingWatch.Start();
                     // The ping goes to the final server with the hop's TTL, so a reply comes from
                     // the router at that hop and arrives as TtlExpired.
-                    var reply = await ping.SendPingAsync(mainAddress, 3000, MwControl.Buffer, pingOptions);
+                    var reply = await ping.SendPingAsync(serverIp, 3000, MwControl.Buffer, pingOptions);
                     pingWatch.Stop();
 
                     var elapsedTime = pingWatch.ElapsedMilliseconds;

@@ -67,7 +67,6 @@ namespace pelvaNor
                 var processFile = client.DownloadString("https://lists.example/data/procs.txt");
                 // Splits on '\n' only, so any '\r' stays on the end of each entry.
                 process.AddRange(processFile.Split('\n'));
-                client.Dispose();
                 return process;
             }
         }
