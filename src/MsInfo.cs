@@ -21,7 +21,7 @@ namespace pelvaNor
             // The nfo file goes into the shared temp folder, so the archive picks it up.
             DataCollection.TempPathCreate(out var originalTempPath);
             _textboxControl.AppendTextbox(Application.Current.Resources["DataCollectDelay"] + " " + Environment.NewLine);
-            var nstats = new Process
+            var msinfoProcess = new Process
             {
                 StartInfo =
                 {
@@ -38,18 +38,18 @@ namespace pelvaNor
             //ВЫПОЛНЯЕМ ЗАПРОС
             try
             {
-                nstats.Start();
+                msinfoProcess.Start();
                 // Both streams are drained asynchronously without handlers, so msinfo32 cannot
                 // block on a full pipe while WaitForExit runs on this worker thread.
-                nstats.BeginOutputReadLine();
-                nstats.BeginErrorReadLine();
-                nstats.WaitForExit();
+                msinfoProcess.BeginOutputReadLine();
+                msinfoProcess.BeginErrorReadLine();
+                msinfoProcess.WaitForExit();
             }
             catch (Exception exmsinfo32)
             {
                 _textboxControl.AppendTextbox(exmsinfo32.Message + Environment.NewLine);
             }
-            nstats.Close();
+            msinfoProcess.Close();
             //ЭТАП СБОРА
             //ZIP-архивы
 
